@@ -19,7 +19,7 @@ public class DialogContentMessage : DialogContent
         private string m_ButtonText;
         private System.Action m_DoneCB;
 
-        public Descriptor(string title, string message, string buttonText, System.Action doneCB)
+        public Descriptor(string title, string message, string buttonText, System.Action doneCB = null)
         {
             m_Title = title;
             m_Message = message;

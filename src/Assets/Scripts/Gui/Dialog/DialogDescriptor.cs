@@ -18,7 +18,7 @@ public class DialogDescriptor
     private List<DialogElementDescriptor> m_DialogElementDescriptors = new List<DialogElementDescriptor>();
 
     
-    public DialogDescriptor(string title, Sprite icon, bool hasIcon, bool hasCloseButton)
+    public DialogDescriptor(string title, Sprite icon = null, bool hasIcon = false, bool hasCloseButton = false)
     {
         m_Title = title;
         m_Icon = icon;

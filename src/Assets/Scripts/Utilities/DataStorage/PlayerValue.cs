@@ -1,4 +1,56 @@
+using System;
 using UnityEngine;
+
+public abstract class PlayerValue<T>
+{
+    protected string m_Name;
+    protected T m_DefaultValue;
+
+    public Action<T, T> OnChangeCB = null;
+
+    public PlayerValue(string name, T defaultValue)
+    {
+        m_Name = name;
+        m_DefaultValue = defaultValue;
+    }
+
+    public string Name
+    {
+        get { return m_Name; }
+    }
+
+    public T Value
+    {
+        get
+        {
+            return load();
+        }
+        set
+        {
+            T oldValue = load();
+            save(value);
+
+            if (OnChangeCB != null)
+            {
+                OnChangeCB(oldValue, value);
+            }
+        }
+    }
+
+    public void reset()
+    {
+        Value = m_DefaultValue;
+    }
+
+    public override string ToString()
+    {
+        T value = Value;
+        return value == null ? string.Empty : value.ToString();
+    }
+
+    protected abstract T load();
+    protected abstract void save(T value);
+}
 
 public class PlayerIntValue : PlayerValue<int>
 {

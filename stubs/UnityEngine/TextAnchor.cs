@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.TextAnchor (Unity engine): where content sits in its rectangle.
+namespace UnityEngine
+{
+    public enum TextAnchor
+    {
+        UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
+    }
+}
