@@ -34,6 +34,8 @@ class RevMobManager : MonoBehaviour, IRevMobListener
         m_ShowInterstitialCB = cb;
         if (m_SessionIsStarted && m_Interstitial != null)
             m_Interstitial.Show();
+        else if (m_SessionIsStarted)
+            createInterstitial();
     }
 
     public void showRewardedVideo(Action<bool> cb)
@@ -95,13 +97,21 @@ class RevMobManager : MonoBehaviour, IRevMobListener
             m_ShowBannerCB(true);
             m_ShowBannerCB = null;
         }
+        else if (m_ShowInterstitialCB != null)
+        {
+            m_ShowInterstitialCB(true);
+            m_ShowInterstitialCB = null;
+        }
     }
 
     public void AdDidReceive(string revMobAdType)
     {
         Debug.LogFormat("AdDidReceive: {0}", revMobAdType);
 
-        m_Banner.Show();
+        if (revMobAdType.Equals(RevMob.ADTYPE.BANNER, StringComparison.Ordinal))
+            m_Banner.Show();
+        else
+            m_Interstitial.Show();
     }
 
     public void AdDidFail(string revMobAdType)
@@ -113,6 +123,11 @@ class RevMobManager : MonoBehaviour, IRevMobListener
         {
             m_ShowBannerCB(false);
             m_ShowBannerCB = null;
+        }
+        else if (m_ShowInterstitialCB != null)
+        {
+            m_ShowInterstitialCB(false);
+            m_ShowInterstitialCB = null;
         }
     }
 
