@@ -129,7 +129,7 @@ public class RuleTests
         }
     }
 
-    // The data version check keeps data of this version and clears that of any other
+    // The data version check keeps the data stored under this version (job 24 covers another version)
     [Fact]
     public void DataVersionCheck()
     {
@@ -139,10 +139,6 @@ public class RuleTests
         PlayerData.checkDataVersion();
         Assert.Equal("[]", GameDataStorage.LoadSerializedDataFromFile("PlacedTriangles", "gone"));
         Assert.Equal(999, PlayerData.m_Coins.Value);
-        PlayerPrefs.SetInt("DataVersion", PlayerData.m_DataVersion + 1);
-        PlayerData.checkDataVersion();
-        Assert.Equal("gone", GameDataStorage.LoadSerializedDataFromFile("PlacedTriangles", "gone"));
-        Assert.Equal(new[] { 150, PlayerData.m_DataVersion }, new[] { PlayerData.m_Coins.Value, PlayerPrefs.GetInt("DataVersion", 0) });
     }
 
     // The undo list survives a restart: Garbage, Erase and a placement are taken back in turn
