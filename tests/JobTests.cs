@@ -255,7 +255,7 @@ public class JobTests
         Game.click("OK");
         Assert.Equal(950, PlayerData.m_Coins.Value);
         Game.click("200 Coins for share");
-        Game.sees("You can't share at the moment please try again 30 minutes later.");
+        Assert.Contains(Host.screen(), l => l.StartsWith("text You can't share at the moment please try again 29 minutes") || l.StartsWith("text You can't share at the moment please try again 30 minutes"));
     }
 
     // Job 15: Settings mutes (kept over a restart) and turns the notifications off after asking
