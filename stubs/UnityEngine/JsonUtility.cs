@@ -43,7 +43,7 @@ namespace UnityEngine
                     List<MemberInfo> own = new List<MemberInfo>();
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if ((field.IsPublic || field.IsDefined(typeof(SerializeField), true)) && !field.IsInitOnly && !field.IsNotSerialized
+                        if ((field.IsPublic || field.IsDefined(typeof(SerializeField), true)) && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false)
                             && serializable(field.FieldType))
                         {
                             own.Add(field);
@@ -127,7 +127,7 @@ namespace UnityEngine
                 {
                     return type.IsValueType; // Vector2, Vector3, Color...
                 }
-                return (type.Attributes & TypeAttributes.Serializable) != 0 && !(type.Namespace ?? "").StartsWith("System");
+                return type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System");
             }
         }
     }
