@@ -53,12 +53,7 @@ namespace UnityEngine
 
         protected static Type findClass(string className)
         {
-            Type javaClass = typeof(AndroidJavaObject).Assembly.GetType(className);
-            if (javaClass == null)
-            {
-                throw new Exception("java.lang.ClassNotFoundException: " + className);
-            }
-            return javaClass;
+            return typeof(AndroidJavaObject).Assembly.GetType(className);
         }
     }
 

@@ -8,9 +8,6 @@ namespace com.sylato.notification_library
     {
         public class Schedule
         {
-            public int Id;
-            public string Title;
-            public string Text;
             public int Hour;
             public int Minute;
             public int[] Repeats;
@@ -56,7 +53,7 @@ namespace com.sylato.notification_library
 
         public void scheduleEverydayAt(int id, bool idempotent, bool hidden, string title, string text, int hour, int minute, int[] repeats)
         {
-            s_Schedules[id] = new Schedule { Id = id, Title = title, Text = text, Hour = hour, Minute = minute, Repeats = repeats };
+            s_Schedules[id] = new Schedule { Hour = hour, Minute = minute, Repeats = repeats };
         }
     }
 }

@@ -64,8 +64,8 @@ namespace Facebook.Unity
         {
         }
 
-        public static void AppRequest(string message, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
-            int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+        public static void AppRequest(string message, IEnumerable<object> filters, IEnumerable<string> excludeIds,
+            int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
             if (AppRequestRecipients.Count == 0)
             {
@@ -79,8 +79,8 @@ namespace Facebook.Unity
             }));
         }
 
-        public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "",
-            Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+        public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription,
+            Uri photoURL, FacebookDelegate<IShareResult> callback)
         {
             callback(new Result(new Dictionary<string, object>
             {

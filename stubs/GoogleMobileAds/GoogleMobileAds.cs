@@ -34,8 +34,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     // What the ad kinds share: loading, and raising their events on a later frame.
@@ -159,7 +157,7 @@ namespace GoogleMobileAds.Api
                 m_Loaded = false;
                 raiseOpening();
                 raise(() => OnAdStarted, EventArgs.Empty);
-                raise(() => OnAdRewarded, new Reward { Type = "coins", Amount = 1 });
+                raise(() => OnAdRewarded, new Reward());
                 raiseClosed();
             }
         }

@@ -21,12 +21,7 @@ namespace LitJson
 
         public JsonData this[int index]
         {
-            get
-            {
-                JToken child = ((IList<JToken>)m_Token)[index];
-                JProperty member = child as JProperty;
-                return new JsonData(member != null ? member.Value : child);
-            }
+            get { return new JsonData(((IList<JToken>)m_Token)[index]); }
         }
 
         public string ToJson()

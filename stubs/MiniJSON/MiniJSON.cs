@@ -33,12 +33,6 @@ namespace Facebook.MiniJSON
                         list.Add(toValue(item));
                     }
                     return list;
-                case JTokenType.Integer:
-                    return token.Value<long>();
-                case JTokenType.Float:
-                    return token.Value<double>();
-                case JTokenType.Null:
-                    return null;
                 default:
                     return ((JValue)token).Value;
             }

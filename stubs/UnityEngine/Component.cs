@@ -20,7 +20,6 @@ namespace UnityEngine
         public override string name
         {
             get { return m_GameObject.name; }
-            set { m_GameObject.name = value; }
         }
 
         public T GetComponent<T>()
@@ -28,14 +27,14 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            return m_GameObject.GetComponentInChildren<T>(includeInactive);
+            return m_GameObject.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
-            return m_GameObject.GetComponentsInChildren<T>(includeInactive);
+            return m_GameObject.GetComponentsInChildren<T>(false);
         }
     }
 
@@ -79,17 +78,6 @@ namespace UnityEngine
             if (routine != null && routine.m_Owner == this)
             {
                 routine.stop();
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.s_Routines.ToArray())
-            {
-                if (c.m_Owner == this && c.m_Routine == routine)
-                {
-                    c.stop();
-                }
             }
         }
 

@@ -187,7 +187,6 @@ namespace UnityEngine
             SceneManager.s_Loaded.Clear();
             SceneManager.s_Building = null;
             SceneManager.s_BuildMade = null;
-            SceneManager.s_Queue.Clear();
             s_AssetDepth = s_HoldNew = s_Frame = 0;
             s_Time = 0;
             Time.timeScale = 1;
@@ -219,13 +218,9 @@ namespace UnityEngine
             go.m_Held = s_HoldNew > 0;
         }
 
-        // Lets held objects wake up (unless a scene build still holds them), in the order given
+        // Lets held objects wake up, in the order given
         internal static void release(List<GameObject> objects)
         {
-            if (SceneManager.s_Building != null || s_AssetDepth > 0)
-            {
-                return;
-            }
             foreach (GameObject go in objects)
             {
                 go.m_Held = false;
@@ -239,7 +234,7 @@ namespace UnityEngine
         private static void markAsset(Object asset)
         {
             asset.m_Asset = true;
-            GameObject go = asset as GameObject ?? (asset as Component)?.gameObject;
+            GameObject go = asset as GameObject;
             if (go != null)
             {
                 foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
@@ -306,11 +301,6 @@ namespace UnityEngine
                 return;
             }
             s_PendingDestroy.Remove(obj);
-            if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not allowed");
-                return;
-            }
             List<Component> parts = new List<Component>();
             List<GameObject> objects = new List<GameObject>();
             GameObject go = obj as GameObject;
@@ -364,11 +354,6 @@ namespace UnityEngine
             {
                 removeRef(parent.m_Children, go.transform);
                 go.transform.m_Parent = null;
-            }
-            if (!obj.m_Destroyed)
-            {
-                obj.m_Destroyed = true;
-                removeRef(s_Others, obj);
             }
         }
 

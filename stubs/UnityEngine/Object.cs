@@ -76,14 +76,10 @@ namespace UnityEngine
         // Moves the object's root to the scene that is never unloaded
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
-            {
-                go.transform.root.gameObject.m_Scene = Engine.s_DontDestroyScene;
-            }
+            ((GameObject)target).transform.root.gameObject.m_Scene = Engine.s_DontDestroyScene;
         }
 
-        // Live objects active in the hierarchy, and the components on them
+        // The components on live objects active in the hierarchy
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             List<T> found = new List<T>();
@@ -92,10 +88,6 @@ namespace UnityEngine
                 if (!go.isLive || !go.activeInHierarchy)
                 {
                     continue;
-                }
-                if (go is T t)
-                {
-                    found.Add(t);
                 }
                 foreach (Component c in go.m_Components)
                 {
@@ -106,12 +98,6 @@ namespace UnityEngine
                 }
             }
             return found.ToArray();
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] found = FindObjectsOfType<T>();
-            return found.Length > 0 ? found[0] : null;
         }
 
         #endregion
@@ -138,10 +124,6 @@ namespace UnityEngine
         private static T instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                throw new ArgumentException("Instantiate takes a GameObject or a Component");
-            }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<GameObject> clones = new List<GameObject>();
             Engine.s_HoldNew++;
@@ -227,10 +209,6 @@ namespace UnityEngine
             {
                 return true;
             }
-            if (t.IsArray)
-            {
-                return t.GetArrayRank() == 1 && serializable(t.GetElementType());
-            }
             if (t.IsGenericType)
             {
                 return t.GetGenericTypeDefinition() == typeof(List<>) && serializable(t.GetGenericArguments()[0]);
@@ -249,15 +227,6 @@ namespace UnityEngine
                 return map.TryGetValue(o, out Object clone) ? clone : o;
             }
             Type type = value.GetType();
-            if (value is Array array)
-            {
-                Array copy = Array.CreateInstance(type.GetElementType(), array.Length);
-                for (int i = 0; i < array.Length; i++)
-                {
-                    copy.SetValue(cloneValue(array.GetValue(i), map), i);
-                }
-                return copy;
-            }
             if (value is IList list)
             {
                 IList copy = (IList)Activator.CreateInstance(type);

@@ -1,19 +1,14 @@
-// Stand-in for UnityEngine.Physics, Collider, MeshCollider and RaycastHit (Unity engine): rays against the mesh triangles of live MeshColliders.
+// Stand-in for UnityEngine.Physics, MeshCollider and RaycastHit (Unity engine): rays against the mesh triangles of live MeshColliders.
 namespace UnityEngine
 {
-    public class Collider : Component
-    {
-    }
-
-    public class MeshCollider : Collider
+    public class MeshCollider : Component
     {
         public Mesh sharedMesh;
     }
 
     public struct RaycastHit
     {
-        public Collider collider;
-        public Vector3 point;
+        public MeshCollider collider;
         public float distance;
 
         public Transform transform
@@ -34,10 +29,6 @@ namespace UnityEngine
             foreach (MeshCollider collider in Object.FindObjectsOfType<MeshCollider>())
             {
                 Mesh mesh = collider.sharedMesh;
-                if (mesh == null)
-                {
-                    continue;
-                }
                 Transform t = collider.transform;
                 for (int i = 0; i + 2 < mesh.triangles.Length; i += 3)
                 {
@@ -49,7 +40,6 @@ namespace UnityEngine
                         found = true;
                         hitInfo.collider = collider;
                         hitInfo.distance = distance;
-                        hitInfo.point = origin + direction * distance;
                     }
                 }
             }
@@ -62,32 +52,22 @@ namespace UnityEngine
             distance = 0;
             Vector3 e1 = b - a;
             Vector3 e2 = c - a;
-            Vector3 p = cross(d, e2);
-            float det = dot(e1, p);
+            Vector3 p = Vector3.Cross(d, e2);
+            float det = Vector3.Dot(e1, p);
             if (System.Math.Abs(det) < 1e-9f)
             {
                 return false;
             }
             Vector3 s = o - a;
-            float u = dot(s, p) / det;
-            Vector3 q = cross(s, e1);
-            float v = dot(d, q) / det;
+            float u = Vector3.Dot(s, p) / det;
+            Vector3 q = Vector3.Cross(s, e1);
+            float v = Vector3.Dot(d, q) / det;
             if (u < 0 || v < 0 || u + v > 1)
             {
                 return false;
             }
-            distance = dot(e2, q) / det;
+            distance = Vector3.Dot(e2, q) / det;
             return distance >= 0;
-        }
-
-        private static float dot(Vector3 a, Vector3 b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z;
-        }
-
-        private static Vector3 cross(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
     }
 }

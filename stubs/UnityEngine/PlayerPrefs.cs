@@ -47,7 +47,7 @@ namespace UnityEngine
             Save();
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
+        public static int GetInt(string key, int defaultValue)
         {
             object value;
             return values().TryGetValue(key, out value) && value is long ? (int)(long)value : defaultValue;
@@ -58,7 +58,7 @@ namespace UnityEngine
             set(key, (long)value);
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
+        public static float GetFloat(string key, float defaultValue)
         {
             object value;
             return values().TryGetValue(key, out value) && (value is float || value is double) ? System.Convert.ToSingle(value) : defaultValue;
@@ -69,7 +69,7 @@ namespace UnityEngine
             set(key, value);
         }
 
-        public static string GetString(string key, string defaultValue = "")
+        public static string GetString(string key, string defaultValue)
         {
             object value;
             return values().TryGetValue(key, out value) && value is string ? (string)value : defaultValue;

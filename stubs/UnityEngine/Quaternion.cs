@@ -37,11 +37,6 @@ namespace UnityEngine
             return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         }
 
-        public static Quaternion Euler(Vector3 euler)
-        {
-            return Euler(euler.x, euler.y, euler.z);
-        }
-
         // Angles in degrees from 0 to 360
         public Vector3 eulerAngles
         {
@@ -76,7 +71,7 @@ namespace UnityEngine
         public static Quaternion LookRotation(Vector3 forward)
         {
             Vector3 f = forward.normalized;
-            if (f == Vector3.zero)
+            if (f.x == 0 && f.y == 0 && f.z == 0)
             {
                 return identity;
             }

@@ -20,10 +20,5 @@ namespace UnityEngine
         {
             return max > min ? s_Random.Next(min, max) : min;
         }
-
-        public static float Range(float min, float max)
-        {
-            return min + (max - min) * value;
-        }
     }
 }

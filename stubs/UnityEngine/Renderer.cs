@@ -21,7 +21,6 @@ namespace UnityEngine
 
         public Material sharedMaterial
         {
-            get { return m_Material; }
             set { m_Material = value; m_OwnsMaterial = false; }
         }
 

@@ -7,21 +7,14 @@ namespace UnityEngine
     {
         internal static List<KeyValuePair<string, Object>> s_Assets = new List<KeyValuePair<string, Object>>();
 
-        // The asset at that path if it is a T (for a GameObject, T may be one of its components)
+        // The asset at that path if it is a T
         public static T Load<T>(string path) where T : Object
         {
             foreach (KeyValuePair<string, Object> asset in s_Assets)
             {
-                if (asset.Key == path)
+                if (asset.Key == path && asset.Value is T found)
                 {
-                    if (asset.Value is T found)
-                    {
-                        return found;
-                    }
-                    if (asset.Value is GameObject go)
-                    {
-                        return go.GetComponent<T>();
-                    }
+                    return found;
                 }
             }
             Debug.LogWarning("Resources: nothing at " + path);
@@ -35,7 +28,7 @@ namespace UnityEngine
             string folder = path.TrimEnd('/') + "/";
             foreach (KeyValuePair<string, Object> asset in s_Assets)
             {
-                if ((asset.Key.StartsWith(folder) || path.Length == 0) && asset.Value is T t)
+                if (asset.Key.StartsWith(folder) && asset.Value is T t)
                 {
                     found.Add(t);
                 }

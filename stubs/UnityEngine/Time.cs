@@ -9,10 +9,5 @@ namespace UnityEngine
         {
             get { return timeScale / 60f; }
         }
-
-        public static float time
-        {
-            get { return (float)Engine.s_Time; }
-        }
     }
 }

@@ -24,16 +24,6 @@ namespace UnityEngine
             get { return m_Parent is null ? this : m_Parent.root; }
         }
 
-        public int childCount
-        {
-            get { return m_Children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return m_Children[index];
-        }
-
         // Over a snapshot, so children may be moved or destroyed meanwhile
         public IEnumerator GetEnumerator()
         {
@@ -114,7 +104,6 @@ namespace UnityEngine
 
         public Quaternion localRotation
         {
-            get { return m_LocalRotation; }
             set { m_LocalRotation = value; }
         }
 
@@ -122,12 +111,6 @@ namespace UnityEngine
         {
             get { return m_LocalScale; }
             set { m_LocalScale = value; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
         }
 
         public Vector3 position
@@ -140,12 +123,6 @@ namespace UnityEngine
         {
             get { return m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
             set { m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         // The world scale, as Unity approximates it (rotation ignored)

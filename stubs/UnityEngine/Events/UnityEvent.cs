@@ -15,32 +15,18 @@ namespace UnityEngine.Events
         // Runtime listeners are not serialized (a clone starts without them)
         [NonSerialized] private List<UnityAction> m_Calls = new List<UnityAction>();
 
-        private List<UnityAction> calls()
-        {
-            return m_Calls ?? (m_Calls = new List<UnityAction>());
-        }
-
         public void AddListener(UnityAction call)
         {
-            calls().Add(call);
-        }
-
-        // As in Unity, only the runtime listeners go
-        public void RemoveAllListeners()
-        {
-            calls().Clear();
+            m_Calls.Add(call);
         }
 
         public void Invoke()
         {
-            if (m_PersistentCalls != null)
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
             {
-                foreach (PersistentCall call in m_PersistentCalls.ToArray())
-                {
-                    call.invoke();
-                }
+                call.invoke();
             }
-            foreach (UnityAction call in calls().ToArray())
+            foreach (UnityAction call in m_Calls.ToArray())
             {
                 call();
             }
@@ -48,10 +34,6 @@ namespace UnityEngine.Events
 
         internal void addPersistent(Object target, string methodName)
         {
-            if (m_PersistentCalls == null)
-            {
-                m_PersistentCalls = new List<PersistentCall>();
-            }
             m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
         }
     }

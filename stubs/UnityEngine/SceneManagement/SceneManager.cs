@@ -28,7 +28,6 @@ namespace UnityEngine.SceneManagement
         // The scene whose build is running, and what it made
         internal static LoadedScene s_Building;
         internal static List<GameObject> s_BuildMade;
-        internal static Queue<KeyValuePair<string, LoadSceneMode>> s_Queue = new Queue<KeyValuePair<string, LoadSceneMode>>();
 
         public static int sceneCount
         {
@@ -46,20 +45,10 @@ namespace UnityEngine.SceneManagement
             LoadScene(sceneName, LoadSceneMode.Single);
         }
 
-        // At once; a load asked for while a build runs waits for it. Single unloads every other scene first.
+        // At once. Single unloads every other scene first.
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            if (s_Building != null)
-            {
-                s_Queue.Enqueue(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
-                return;
-            }
-            Action build;
-            if (!s_Builders.TryGetValue(sceneName, out build))
-            {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: it was not registered");
-                return;
-            }
+            Action build = s_Builders[sceneName];
             if (mode == LoadSceneMode.Single)
             {
                 foreach (LoadedScene loaded in s_Loaded.ToArray())
@@ -85,11 +74,6 @@ namespace UnityEngine.SceneManagement
                 s_BuildMade = null;
             }
             Engine.release(made);
-            while (s_Queue.Count > 0 && s_Building == null)
-            {
-                KeyValuePair<string, LoadSceneMode> next = s_Queue.Dequeue();
-                LoadScene(next.Key, next.Value);
-            }
         }
 
         // The scene leaves the count at once; its objects go at the end of the frame
