@@ -209,6 +209,10 @@ namespace UnityEngine
             {
                 return true;
             }
+            if (t.IsArray)
+            {
+                return t.GetArrayRank() == 1 && serializable(t.GetElementType());
+            }
             if (t.IsGenericType)
             {
                 return t.GetGenericTypeDefinition() == typeof(List<>) && serializable(t.GetGenericArguments()[0]);
@@ -227,6 +231,15 @@ namespace UnityEngine
                 return map.TryGetValue(o, out Object clone) ? clone : o;
             }
             Type type = value.GetType();
+            if (value is Array array)
+            {
+                Array copy = Array.CreateInstance(type.GetElementType(), array.Length);
+                for (int i = 0; i < array.Length; i++)
+                {
+                    copy.SetValue(cloneValue(array.GetValue(i), map), i);
+                }
+                return copy;
+            }
             if (value is IList list)
             {
                 IList copy = (IList)Activator.CreateInstance(type);
