@@ -1,5 +1,6 @@
 // The rules and error paths the jobs rest on.
 using System;
+using ChartboostSDK;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -44,6 +45,27 @@ public class RuleTests
         Game.seesNot("Wow! Amazing!");
         Assert.NotEmpty(Game.piece());
         Assert.Equal(new[] { 8, 0 }, new[] { PlayerData.m_Score.Value, PlayerData.m_InitializeGame.Value });
+    }
+
+    // After a game over: the Rate-us question once 8 games are played with a score over 2000 (not an interstitial); an answer is kept
+    [Fact]
+    public void RateUsAfterEightGamesOver2000()
+    {
+        Game.boot(before: () =>
+        {
+            Game.store(Game.full(1, 2, 12), new[] { 3 });
+            PlayerData.m_Score.Value = 2100;
+            PlayerData.m_PlayedGameCount.Value = 7;
+            Chartboost.AdsAvailable = true;
+        });
+        Game.play();
+        Game.Out.GetStringBuilder().Clear();
+        Game.put(12);
+        Host.wait(12);
+        Game.sees("Rate Us!", "Sure, take me there");
+        Assert.DoesNotContain("didCloseInterstitial", Game.Out.ToString());
+        Game.click("No, thanks");
+        Assert.Equal(1, PlayerData.m_RateUsStatus.Value);
     }
 
     // Pieces: a double only with two free touching slots; frequent board levels first; Garbage avoids the thrown levels
