@@ -191,17 +191,21 @@ public class JobTests
     [Fact]
     public void SaveAndResume()
     {
-        Game.boot(before: () => Game.store(new Dictionary<int, int> { [11] = 1, [18] = 1 }, new[] { 1 }, new[] { 2 }));
+        Game.boot(before: () => { Game.store(new Dictionary<int, int> { [11] = 1, [18] = 1 }, new[] { 1 }, new[] { 2 }); PlayerData.m_Coins.Value = 1000; });
         Game.play();
         Game.put(12);
         Game.put(27);
-        Game.click("Garbage");
+        // more pieces than the stack keeps
+        for (int i = 0; i < Configs.UndoStepMaxCount; i++)
+        {
+            Game.click("Garbage");
+        }
         List<string> piece = Game.piece();
         Game.boot(clear: false);
         Game.play();
         Assert.Equal(new[] { "Triangle 2 on slot 12", "Triangle 2 on slot 27" }, Game.board());
         Assert.Equal(piece, Game.piece());
-        Game.sees("3", "140", "14");
+        Game.sees("3", "720", "50");
     }
 
     // Job 13: Pause offers Retry (asked first), Shop, Settings and Home

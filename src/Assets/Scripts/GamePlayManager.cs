@@ -751,11 +751,11 @@ public class GamePlayManager : MonoBehaviour
                         );
                     addMino(minoDescriptor);
                     m_TriangleminoStack.Value.Add(minoDescriptor);
-                    m_TriangleminoStack.save();
                 }
             }
 
             cropTriangleMinoStack();
+            m_TriangleminoStack.save();
 
             m_CurrentTriangleminoDescId.Value = m_TriangleminoStack.Value.Count - 1;
         }
