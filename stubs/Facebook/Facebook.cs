@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): it initializes; login is declined; ShareLink succeeds
 // with a RawResult echoing what was shared; AppRequest answers with FB.AppRequestRecipients (none: cancelled).
+// Both print one line with what the device's dialog would show.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -67,6 +68,8 @@ namespace Facebook.Unity
         public static void AppRequest(string message, IEnumerable<object> filters, IEnumerable<string> excludeIds,
             int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
+            Console.WriteLine("Facebook invite: " + message + " | to: "
+                + (AppRequestRecipients.Count == 0 ? "none (cancelled)" : string.Join(", ", AppRequestRecipients)));
             if (AppRequestRecipients.Count == 0)
             {
                 callback(Result.Cancel());
@@ -82,6 +85,8 @@ namespace Facebook.Unity
         public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription,
             Uri photoURL, FacebookDelegate<IShareResult> callback)
         {
+            Console.WriteLine("Facebook share: " + contentTitle + " | " + contentDescription.Replace('\n', ' ')
+                + (contentURL == null ? "" : " | " + contentURL));
             callback(new Result(new Dictionary<string, object>
             {
                 { "postId", "1" },
