@@ -185,6 +185,19 @@ public class JobTests
         Assert.Empty(Game.board());
         Assert.Equal(0, PlayerData.m_Score.Value);
         Assert.NotEmpty(Game.piece());
+
+        // a game below the stored highscore shares the highscore, not this game's score
+        Game.boot(before: () =>
+        {
+            Game.store(Game.full(1, 2, 12), new[] { 3 });
+            PlayerData.m_Score.Value = 100;
+            PlayerData.m_Highscore.Value = 500;
+        });
+        Game.play();
+        Game.put(12);
+        Host.wait(7);
+        Game.click("Share");
+        Assert.Contains("My highscore is 500.", Game.Out.ToString());
     }
 
     // Job 12: the board, piece, score and prices survive leaving the game and restarting the program

@@ -26,7 +26,7 @@ public class DialogContentEvaluation : DialogContent
 
 	private void onShareClick()
 	{
-		FacebookManager.instance.share (new FacebookManager.ShareData ("Metrio Merge Triangle Puzzle", string.Format ("My highscore is {0}.\nCan you beat it?", PlayerData.m_Score.Value)), success => {
+		FacebookManager.instance.share (new FacebookManager.ShareData ("Metrio Merge Triangle Puzzle", string.Format ("My highscore is {0}.\nCan you beat it?", PlayerData.m_Highscore.Value)), success => {
 		});
 	}
 

@@ -54,7 +54,7 @@ public class GameDataStorage
     public static T LoadFromFile<T>(string name)
     {
         T data = default(T);
-        string dataAsJson = LoadSerializedDataFromFile(name, "{}");
+        string dataAsJson = LoadSerializedDataFromFile(name, null);
 
         if (!string.IsNullOrEmpty(dataAsJson))
         {

@@ -30,6 +30,7 @@ public class PlayerData<T>
         set
         {
             m_Value = value;
+            m_Loaded = true;
         }
     }
 
