@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 public class AnimatePricedAction : MonoBehaviour {
 
@@ -38,7 +37,7 @@ public class AnimatePricedAction : MonoBehaviour {
 			float animTime = m_BackAnimTime * ((currentY - m_BaseY)/m_JumpSize);
 			this.animateT (animTime, t => {
 				Vector3 pos = transform.localPosition;
-				pos.y = (float)EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutExpo, currentY, m_BaseY, t);
+				pos.y = EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutExpo, currentY, m_BaseY, t);
 				transform.localPosition = pos;
 			});
 		}
@@ -51,7 +50,7 @@ public class AnimatePricedAction : MonoBehaviour {
 			this.tick(m_RepeatInterval, () => {
 				this.animateTPingPong(m_AnimTime, (t, dir) => {
 					Vector3 pos = transform.localPosition;
-					pos.y = m_BaseY + (float)EasingFunction.EaseFloat(EasingFunction.Ease.EaseInExpo, 0, m_JumpSize, t);
+					pos.y = m_BaseY + EasingFunction.EaseFloat(EasingFunction.Ease.EaseInExpo, 0, m_JumpSize, t);
 					transform.localPosition = pos;
 				});
 			});
@@ -64,8 +63,6 @@ public class AnimatePricedAction : MonoBehaviour {
 		{
 			return;
 		}
-
-		EventSystem eventSystem = GameManager.instance.m_EventSystem;
 
 		if (Input.GetMouseButton(0))
 		{

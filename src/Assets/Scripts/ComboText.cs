@@ -50,8 +50,8 @@ public class ComboText : MonoBehaviour, PoolManager.IPoolable {
 
 		m_Anim = this.animateT (m_AppearTime, t => {
 			Vector3 scale = transform.localScale;
-			scale.y = (float)EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutElastic, 1.4f, 1f, t);
-			scale.x = (float)EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutElastic, 0.6f, 1f, t);
+			scale.y = EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutElastic, 1.4f, 1f, t);
+			scale.x = EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutElastic, 0.6f, 1f, t);
 			transform.localScale = scale;
 		});
 
@@ -68,8 +68,8 @@ public class ComboText : MonoBehaviour, PoolManager.IPoolable {
 
 		m_Anim = this.animateT (m_AppearTime, t => {
 			Vector3 scale = transform.localScale;
-			scale.y = (float)EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutElastic, 0, 1f, t);
-			scale.x = (float)EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutElastic, 1.5f, 1f, t);
+			scale.y = EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutElastic, 0, 1f, t);
+			scale.x = EasingFunction.EaseFloat(EasingFunction.Ease.EaseOutElastic, 1.5f, 1f, t);
 			transform.localScale = scale;
 		});
 
@@ -101,8 +101,8 @@ public class ComboText : MonoBehaviour, PoolManager.IPoolable {
 		m_Dying = true;
 		m_Anim = this.animateT (m_DisappearTime, t => {
 			Vector3 scale = transform.localScale;
-			scale.y = (float)EasingFunction.EaseFloat(EasingFunction.Ease.EaseInOutQuad, 1f, 0, t);
-			scale.x = (float)EasingFunction.EaseFloat(EasingFunction.Ease.EaseInOutQuad, 1f, 1.5f, t);
+			scale.y = EasingFunction.EaseFloat(EasingFunction.Ease.EaseInOutQuad, 1f, 0, t);
+			scale.x = EasingFunction.EaseFloat(EasingFunction.Ease.EaseInOutQuad, 1f, 1.5f, t);
 			transform.localScale = scale;
 		});
 		StartCoroutine (actuallyDie ());

@@ -142,14 +142,10 @@ public class GameManager : MonoBehaviour
         m_ScoreTextPool = PoolManager.addManager(m_ScoreTextPrefab.GetComponent<PoolManager.IPoolable>(), "ScoreText", 20);
         m_ExplosionTrianglePool = PoolManager.addManager(m_ExplosionTrianglePrefab.GetComponent<PoolManager.IPoolable>(), "ExplosionTriangle", Configs.ExplosionTriangleCount);
 
-        Action start = () =>
+        if (SceneManager.sceneCount == 1)
         {
-            if (SceneManager.sceneCount == 1)
-            {
-                SceneManager.LoadScene("Home Scene", LoadSceneMode.Additive);
-            }
-        };
-        start();
+            SceneManager.LoadScene("Home Scene", LoadSceneMode.Additive);
+        }
     }
 
     private void loadIAP()

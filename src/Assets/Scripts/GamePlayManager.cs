@@ -213,7 +213,7 @@ public class GamePlayManager : MonoBehaviour
 
         // Create triangle map, instantiate all slots and add neighbours
         Vector3 mapOriginal = new Vector3(
-            -((float)Configs.MapWidth / 2f + 1f) * Configs.HorizontalAdvance,
+            -(Configs.MapWidth / 2f + 1f) * Configs.HorizontalAdvance,
             -(Configs.MapWidth) * Configs.VerticalAdvance - Configs.VerticalAdvance,
             -1
         );
@@ -1135,38 +1135,38 @@ public class GamePlayManager : MonoBehaviour
         int roundMergeCount = 0;
         if (currentScorePrefs.m_Merge1Count > 0) // Merge1
         {
-            PlayerData.m_Merge1Count.Value += (int)currentScorePrefs.m_Merge1Count;
-            roundMergeCount += (int)currentScorePrefs.m_Merge1Count;
+            PlayerData.m_Merge1Count.Value += currentScorePrefs.m_Merge1Count;
+            roundMergeCount += currentScorePrefs.m_Merge1Count;
             Debug.LogFormat("Merge 1 Count: {0}", PlayerData.m_Merge1Count);
         }
         if (currentScorePrefs.m_Merge2Count > 0) // Merge2
         {
-            PlayerData.m_Merge2Count.Value += (int)currentScorePrefs.m_Merge2Count;
-            roundMergeCount += (int)currentScorePrefs.m_Merge2Count;
+            PlayerData.m_Merge2Count.Value += currentScorePrefs.m_Merge2Count;
+            roundMergeCount += currentScorePrefs.m_Merge2Count;
             Debug.LogFormat("Merge 2 Count: {0}", PlayerData.m_Merge2Count);
         }
         if (currentScorePrefs.m_Merge3Count > 0) // Merge3
         {
-            PlayerData.m_Merge3Count.Value += (int)currentScorePrefs.m_Merge3Count;
-            roundMergeCount += (int)currentScorePrefs.m_Merge3Count;
+            PlayerData.m_Merge3Count.Value += currentScorePrefs.m_Merge3Count;
+            roundMergeCount += currentScorePrefs.m_Merge3Count;
             Debug.LogFormat("Merge 3 Count: {0}", PlayerData.m_Merge3Count);
         }
         if (currentScorePrefs.m_Merge4Count > 0) // Merge4
         {
-            PlayerData.m_Merge4Count.Value += (int)currentScorePrefs.m_Merge4Count;
-            roundMergeCount += (int)currentScorePrefs.m_Merge4Count;
+            PlayerData.m_Merge4Count.Value += currentScorePrefs.m_Merge4Count;
+            roundMergeCount += currentScorePrefs.m_Merge4Count;
             Debug.LogFormat("Merge 4 Count: {0}", PlayerData.m_Merge4Count);
         }
         if (currentScorePrefs.m_Merge5Count > 0) // Merge5
         {
-            PlayerData.m_Merge5Count.Value += (int)currentScorePrefs.m_Merge5Count;
-            roundMergeCount += (int)currentScorePrefs.m_Merge5Count;
+            PlayerData.m_Merge5Count.Value += currentScorePrefs.m_Merge5Count;
+            roundMergeCount += currentScorePrefs.m_Merge5Count;
             Debug.LogFormat("Merge 5 Count: {0}", PlayerData.m_Merge5Count);
         }
         if (currentScorePrefs.m_Merge6Count > 0) // Merge6
         {
-            PlayerData.m_Merge6Count.Value += (int)currentScorePrefs.m_Merge6Count;
-            roundMergeCount += (int)currentScorePrefs.m_Merge6Count;
+            PlayerData.m_Merge6Count.Value += currentScorePrefs.m_Merge6Count;
+            roundMergeCount += currentScorePrefs.m_Merge6Count;
             Debug.LogFormat("Merge 6 Count: {0}", PlayerData.m_Merge6Count);
         }
 

@@ -25,7 +25,7 @@ public class TutorialStepPush : TutorialAnimStep
     }
     public override void start()
     {
-        m_Hand = UnityEngine.Object.Instantiate(sm_HandPrefab) as GameObject;
+        m_Hand = UnityEngine.Object.Instantiate(sm_HandPrefab);
         m_Hand.transform.SetParent(transform, false);
         base.start();
 

@@ -58,7 +58,7 @@ public class GameDataStorage
 
         if (!string.IsNullOrEmpty(dataAsJson))
         {
-			data = (T)JsonUtility.FromJson<T>(dataAsJson);
+			data = JsonUtility.FromJson<T>(dataAsJson);
         }
 
         return data;
