@@ -87,10 +87,10 @@ public class GamePlayManager : MonoBehaviour
         public int m_Level;
         public TriangleSlot.ID m_Id;
 
-        public SerializedTriangle(int m_Level, TriangleSlot.ID m_Id)
+        public SerializedTriangle(int level, TriangleSlot.ID id)
         {
-            this.m_Level = m_Level;
-            this.m_Id = m_Id;
+            m_Level = level;
+            m_Id = id;
         }
     }
 
@@ -786,7 +786,7 @@ public class GamePlayManager : MonoBehaviour
                 {
                     unhideRotationButtons();
                     m_RotationButtonsVisible = true;
-                    if (TutorialManager.instance && TutorialManager.instance.CurrentStepGroup == StepGroup.LastPutStep)
+                    if (TutorialManager.instance && TutorialManager.instance.CurrentStepGroup == StepGroup.PutThirdTriangle)
                     {
                         TutorialManager.instance.stepNext();
                     }
@@ -879,9 +879,9 @@ public class GamePlayManager : MonoBehaviour
     {
         stopEraseAction();
 
-        if (TutorialManager.instance && !TutorialManager.instance.stepCompleted(StepGroup.PutSteps))
+        if (TutorialManager.instance && !TutorialManager.instance.stepCompleted(StepGroup.PutFirstAndSecondTriangle))
         {
-            TutorialManager.instance.stepCompleted(StepGroup.LastPutStep, false);
+            TutorialManager.instance.stepCompleted(StepGroup.PutThirdTriangle, false);
         }
 
         GameManager.instance.blockUI();

@@ -15,9 +15,5 @@ public enum StepGroup
     UseGarbage,
     FirstSeventh,
     FirstCombo,
-    FirstExplosion,
-
-    // The guided placements as GamePlayManager names them.
-    PutSteps = PutFirstAndSecondTriangle,
-    LastPutStep = PutThirdTriangle
+    FirstExplosion
 }

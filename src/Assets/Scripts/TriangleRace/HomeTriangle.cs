@@ -40,18 +40,18 @@ public class HomeTriangle : MonoBehaviour
     private IEnumerator rotateAnimation()
     {
         int colorId = 0;
-        int colorIdn = 1;
+        int nextColorId = 1;
         while (true) {
             yield return new WaitForSeconds(2.0f);
             this.animateT(1.0f, t => {
                 transform.rotation = Quaternion.Euler(0, 0, EasingFunction.EaseFloat(EasingFunction.Ease.EaseInOutBack, 0, 120, t));
-                m_MeshRenderer.material.color = EasingFunction.EaseColor32(EasingFunction.Ease.EaseInOutSine, Configs.TriangleColors[colorId], Configs.TriangleColors[colorIdn], t);
+                m_MeshRenderer.material.color = EasingFunction.EaseColor32(EasingFunction.Ease.EaseInOutSine, Configs.TriangleColors[colorId], Configs.TriangleColors[nextColorId], t);
             }, () => {
                 colorId++;
                 colorId %= (Configs.TriangleColors.Length - 1);
 
-                colorIdn++;
-                colorIdn %= (Configs.TriangleColors.Length  - 1);
+                nextColorId++;
+                nextColorId %= (Configs.TriangleColors.Length  - 1);
             });
         }
     }

@@ -166,17 +166,17 @@ public class TutorialManager : MonoBehaviour {
             StepGroup[] groups = { StepGroup.UseUndo, StepGroup.UseErase, StepGroup.UseGarbage };
             for (int i = 0; i < 3; i++)
             {
-                int __cnt = cnt++;
+                int stepId = cnt++;
                 PricedAction act = acts[i];
                 string msg = msgs[i];
                 StepGroup group = groups[i];
                 Bubble.Descriptor d = new Bubble.Descriptor(msg, act.transform as RectTransform);
-                GameObject step = new GameObject("Tutorial step " + __cnt, new Type[] { typeof(TutorialBubble) });
+                GameObject step = new GameObject("Tutorial step " + stepId, new Type[] { typeof(TutorialBubble) });
                 step.GetComponent<TutorialBubble>().init(group, d, act);
                 step.transform.SetParent(transform, false);
                 m_TutorialSteps.Add(step.GetComponent<TutorialStep>());
 
-                if (currentStep <= __cnt)
+                if (currentStep <= stepId)
                 {
                     act.Suspended = true;
                     act.ManuallyOnClick = (PricedAction ac) =>
