@@ -1,4 +1,4 @@
-// The rules and error paths the jobs rest on.
+// The rules and error paths the features rest on.
 using System;
 using ChartboostSDK;
 using System.Collections.Generic;
@@ -151,7 +151,7 @@ public class RuleTests
         }
     }
 
-    // The data version check keeps the data stored under this version (job 24 covers another version)
+    // The data version check keeps the data stored under this version (DataVersion covers another version)
     [Fact]
     public void DataVersionCheck()
     {

@@ -1,4 +1,4 @@
-// One test per job of the design notes, through the host's scenes and input.
+// One test per feature of the game, through the host's scenes and input.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,9 +12,9 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-public class JobTests
+public class FeatureTests
 {
-    // Job 1: the Startup Scene boots GameManager (version, store, Play Games) and the Home Scene shows highscore and coins
+    // The Startup Scene boots GameManager (version, store, Play Games) and the Home Scene shows highscore and coins
     [Fact]
     public void Start()
     {
@@ -24,7 +24,7 @@ public class JobTests
         Assert.Contains("OnInitialized: PASS", Game.Out.ToString());
     }
 
-    // Job 2: Play opens the Game Scene with 28 slots, the texts and one piece; the first game starts the tutorial
+    // Play opens the Game Scene with 28 slots, the texts and one piece; the first game starts the tutorial
     [Fact]
     public void NewGame()
     {
@@ -35,7 +35,7 @@ public class JobTests
         Assert.Equal(new[] { "Piece 1 (0.00, -3.20)" }, Game.piece());
     }
 
-    // Job 3: a piece dragged onto free slots lands there, a drop that does not fit goes back, the next piece comes
+    // A piece dragged onto free slots lands there, a drop that does not fit goes back, the next piece comes
     [Fact]
     public void Place()
     {
@@ -53,7 +53,7 @@ public class JobTests
         Assert.NotEmpty(Game.piece());
     }
 
-    // Job 4: a double turns right and left before it is placed
+    // A double turns right and left before it is placed
     [Fact]
     public void Rotate()
     {
@@ -70,7 +70,7 @@ public class JobTests
         Assert.Equal(new[] { "Triangle 1 on slot 11", "Triangle 2 on slot 12", "Triangle 1 on slot 16", "Triangle 2 on slot 17" }, Game.board());
     }
 
-    // Job 5: three level-1 triangles merge into a level 2 at the placed one, which chains into a level 3: a 2x combo
+    // Three level-1 triangles merge into a level 2 at the placed one, which chains into a level 3: a 2x combo
     [Fact]
     public void MergeAndScore()
     {
@@ -83,7 +83,7 @@ public class JobTests
         Assert.Equal(new[] { 1, 1, 1 }, new[] { PlayerData.m_Merge1Count.Value, PlayerData.m_Merge2Count.Value, PlayerData.m_Combo2XCount.Value });
     }
 
-    // Job 6: three level-7 triangles explode and clear their neighbours: 21 x 2 + (2 + 3) x 3
+    // Three level-7 triangles explode and clear their neighbours: 21 x 2 + (2 + 3) x 3
     [Fact]
     public void Explosion()
     {
@@ -97,7 +97,7 @@ public class JobTests
         Assert.Equal(1, PlayerData.m_ExplosionCount.Value);
     }
 
-    // Job 7: Undo takes back the last placement (triangles, piece, score, counters), charges 10 coins, the price goes to 14
+    // Undo takes back the last placement (triangles, piece, score, counters), charges 10 coins, the price goes to 14
     [Fact]
     public void Undo()
     {
@@ -112,7 +112,7 @@ public class JobTests
         Assert.Equal(new[] { 0, 0, 140, 14 }, new[] { PlayerData.m_Score.Value, PlayerData.m_Merge1Count.Value, PlayerData.m_Coins.Value, PlayerData.m_UndoActionCurrentPrice.Value });
     }
 
-    // Job 8: Erase marks the triangles, a tap beside them costs nothing, a tap on one removes it for 10 coins; Undo brings it back
+    // Erase marks the triangles, a tap beside them costs nothing, a tap on one removes it for 10 coins; Undo brings it back
     [Fact]
     public void Erase()
     {
@@ -134,7 +134,7 @@ public class JobTests
         Assert.Equal(new[] { "Triangle 1 on slot 11", "Triangle 2 on slot 18", "Triangle 3 on slot 27" }, Game.board());
     }
 
-    // Job 9: Garbage throws the piece away for one of other levels, charges 10 coins (price 14); Undo brings it back
+    // Garbage throws the piece away for one of other levels, charges 10 coins (price 14); Undo brings it back
     [Fact]
     public void Garbage()
     {
@@ -148,7 +148,7 @@ public class JobTests
         Assert.Equal(new[] { "Piece 1 (0.00, -3.20)" }, Game.piece());
     }
 
-    // Job 10: an action the coins do not cover shows a message, then the Shop
+    // An action the coins do not cover shows a message, then the Shop
     [Fact]
     public void TooFewCoins()
     {
@@ -161,7 +161,7 @@ public class JobTests
         Assert.Equal(5, PlayerData.m_Coins.Value);
     }
 
-    // Job 11: filling the last slot ends the game: Evaluation counts the score, new highscore posted, score/5 coins; Retry starts over
+    // Filling the last slot ends the game: Evaluation counts the score, new highscore posted, score/5 coins; Retry starts over
     [Fact]
     public void GameOver()
     {
@@ -200,7 +200,7 @@ public class JobTests
         Assert.Contains("My highscore is 500.", Game.Out.ToString());
     }
 
-    // Job 12: the board, piece, score and prices survive leaving the game and restarting the program
+    // The board, piece, score and prices survive leaving the game and restarting the program
     [Fact]
     public void SaveAndResume()
     {
@@ -221,7 +221,7 @@ public class JobTests
         Game.sees("3", "720", "50");
     }
 
-    // Job 13: Pause offers Retry (asked first), Shop, Settings and Home
+    // Pause offers Retry (asked first), Shop, Settings and Home
     [Fact]
     public void Pause()
     {
@@ -247,7 +247,7 @@ public class JobTests
         Game.sees("Play", "How to play");
     }
 
-    // Job 14: the store declines purchases unless it is paid; a rewarded video and a Facebook share give 200 coins each
+    // The store declines purchases unless it is paid; a rewarded video and a Facebook share give 200 coins each
     [Fact]
     public void Shop()
     {
@@ -275,7 +275,7 @@ public class JobTests
         Assert.Contains(Host.screen(), l => l.StartsWith("text You can't share at the moment please try again 29 minutes") || l.StartsWith("text You can't share at the moment please try again 30 minutes"));
     }
 
-    // Job 15: Settings mutes (kept over a restart) and turns the notifications off after asking
+    // Settings mutes (kept over a restart) and turns the notifications off after asking
     [Fact]
     public void Settings()
     {
@@ -294,7 +294,7 @@ public class JobTests
         Assert.Empty(Notifier.Schedules);
     }
 
-    // Job 16: Home's How to play asks when a game is in progress, Contact us opens a mail, Social invites and opens Play Games
+    // Home's How to play asks when a game is in progress, Contact us opens a mail, Social invites and opens Play Games
     [Fact]
     public void Home()
     {
@@ -317,7 +317,7 @@ public class JobTests
         Assert.Empty(Game.board());
     }
 
-    // Job 17: the tutorial greets, accepts only slot 12, then 11 and 18, keeps its step over a restart, then asks to rotate right and left
+    // The tutorial greets, accepts only slot 12, then 11 and 18, keeps its step over a restart, then asks to rotate right and left
     [Fact]
     public void Tutorial()
     {
@@ -347,7 +347,7 @@ public class JobTests
         Assert.Equal(status + 2, PlayerData.m_TutorialStatus.Value);
     }
 
-    // Job 18: a combo of merges unlocks the first merge, score and combo tiers on Play Games, reveals the next, and keeps them
+    // A combo of merges unlocks the first merge, score and combo tiers on Play Games, reveals the next, and keeps them
     [Fact]
     public void Achievements()
     {
@@ -368,7 +368,7 @@ public class JobTests
         Assert.Contains("\"m_Completed\":true", GameDataStorage.LoadSerializedDataFromFile("MergeAchievements", ""));
     }
 
-    // Job 19: opening the app from the afternoon notification gives the daily coin pack, the morning one does not
+    // Opening the app from the afternoon notification gives the daily coin pack, the morning one does not
     [Fact]
     public void DailyNotification()
     {
@@ -385,7 +385,7 @@ public class JobTests
         Assert.Equal(300, PlayerData.m_Coins.Value);
     }
 
-    // Job 20: a banner, and at game over a Chartboost interstitial, else AdMob's; none once Remove ads is bought
+    // A banner, and at game over a Chartboost interstitial, else AdMob's; none once Remove ads is bought
     [Fact]
     public void Ads()
     {
@@ -415,7 +415,7 @@ public class JobTests
         }
     }
 
-    // Job 21: the Home logo triangle turns by 120 degrees and takes the next colour, again and again
+    // The Home logo triangle turns by 120 degrees and takes the next colour, again and again
     [Fact]
     public void LogoTriangle()
     {
@@ -429,7 +429,7 @@ public class JobTests
         Assert.Equal(Configs.TriangleColors[2], (Color32)logo.GetComponent<MeshRenderer>().material.color);
     }
 
-    // Job 22: button, grab and place sounds play from Resources/Sounds, and none when muted
+    // Button, grab and place sounds play from Resources/Sounds, and none when muted
     [Fact]
     public void Sounds()
     {
@@ -445,7 +445,7 @@ public class JobTests
         }
     }
 
-    // Job 23: RevMobManager answers showBanner, showInterstitial and showRewardedVideo through their callbacks
+    // RevMobManager answers showBanner, showInterstitial and showRewardedVideo through their callbacks
     [Fact]
     public void RevMobManager()
     {
@@ -469,7 +469,7 @@ public class JobTests
         }
     }
 
-    // Job 24: data stored under another data version is cleared at start
+    // Data stored under another data version is cleared at start
     [Fact]
     public void DataVersion()
     {
