@@ -81,6 +81,15 @@ public class FeatureTests
         Game.sees("2x Combo!", "+18", "18");
         Assert.Equal(18, PlayerData.m_Score.Value);
         Assert.Equal(new[] { 1, 1, 1 }, new[] { PlayerData.m_Merge1Count.Value, PlayerData.m_Merge2Count.Value, PlayerData.m_Combo2XCount.Value });
+        // one merge sound a merged level
+        Assert.Equal(new[] { "merge0", "merge1", "merge2", "merge3" }, Game.Out.ToString().Split('\n').Where(l => l.StartsWith("Sound: merge")).Select(l => l.Substring(7).Trim()));
+
+        // a combo while the last combo's text goes away shows its text for its own life
+        Game.boot(before: () => Game.store(new Dictionary<int, int> { [11] = 1, [18] = 1, [13] = 2, [14] = 2, [9] = 1, [8] = 1, [3] = 2, [2] = 2 }, new[] { 1 }, new[] { 1 }, new[] { 3 }));
+        Game.play();
+        Game.put(12);
+        Game.put(10);
+        Game.sees("2x Combo!");
     }
 
     // Three level-7 triangles explode and clear their neighbours: 21 x 2 + (2 + 3) x 3
@@ -192,12 +201,15 @@ public class FeatureTests
             Game.store(Game.full(1, 2, 12), new[] { 3 });
             PlayerData.m_Score.Value = 100;
             PlayerData.m_Highscore.Value = 500;
+            PlayerData.m_PlayedGameCount.Value = 30;
         });
         Game.play();
         Game.put(12);
         Host.wait(7);
         Game.click("Share");
         Assert.Contains("My highscore is 500.", Game.Out.ToString());
+        // games after the thirtieth still count
+        Assert.Equal(31, PlayerData.m_PlayedGameCount.Value);
     }
 
     // The board, piece, score and prices survive leaving the game and restarting the program
@@ -231,7 +243,9 @@ public class FeatureTests
         Game.sees("Pause", "Retry", "Shop", "Settings", "Home");
         Game.click("Shop");
         Game.sees("Remove Ads");
-        Game.click("Close");
+        // a dialog goes away in its disappear time (0.2 s), not its appear time (0.3 s)
+        Game.click("Close", 0.25f);
+        Game.seesNot("Remove Ads");
         Game.click("Pause");
         Game.click("Settings");
         Game.sees("Unmuted");
@@ -449,23 +463,46 @@ public class FeatureTests
     [Fact]
     public void RevMobManager()
     {
-        foreach (bool available in new[] { false, true })
+        Type type = typeof(GameManager).Assembly.GetType("RevMobManager");
+        List<string> answers = new List<string>();
+        // Boots with or without ads and starts a RevMobManager; gives a way to call its show methods
+        Func<bool, Action<string, Action<bool>>> start = available =>
         {
             Game.boot(before: () => RevMob.AdsAvailable = available);
-            Type type = typeof(GameManager).Assembly.GetType("RevMobManager");
             Component manager = new GameObject("RevMob").AddComponent(type);
-            Action<string, object[]> call = (name, args) => type.GetMethod(name).Invoke(manager, args);
-            List<string> answers = new List<string>();
-            call("init", new object[] { new Dictionary<string, string> { ["Android"] = "id" }, "RevMob" });
+            answers.Clear();
+            type.GetMethod("init").Invoke(manager, new object[] { new Dictionary<string, string> { ["Android"] = "id" }, "RevMob" });
             Host.wait(0.1f);
+            return (name, cb) => type.GetMethod(name).Invoke(manager, new object[] { cb });
+        };
+        foreach (bool available in new[] { false, true })
+        {
+            Action<string, Action<bool>> call = start(available);
             foreach (string show in new[] { "showBanner", "showInterstitial", "showRewardedVideo" })
             {
-                call(show, new object[] { (Action<bool>)(ok => answers.Add(show + " " + ok)) });
+                call(show, ok => answers.Add(show + " " + ok));
                 Host.wait(0.1f);
             }
             Assert.Contains("showBanner " + available, answers);
             Assert.Contains("showRewardedVideo " + available, answers);
             Assert.Contains("showInterstitial " + available, answers);
+        }
+
+        // a banner with no callback waiting, shown or failed, leaves the waiting interstitial's answer alone
+        foreach (bool banner in new[] { true, false })
+        {
+            Action<string, Action<bool>> call = start(true);
+            RevMob.AdsAvailable = banner;
+            call("showBanner", null);
+            if (banner)
+            {
+                // the banner is received: it is shown on the next frame, after the interstitial is asked for
+                Engine.RunFrame();
+            }
+            RevMob.AdsAvailable = !banner;
+            call("showInterstitial", ok => answers.Add("showInterstitial " + ok));
+            Host.wait(0.1f);
+            Assert.Equal(new[] { "showInterstitial " + !banner }, answers);
         }
     }
 

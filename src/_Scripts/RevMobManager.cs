@@ -97,7 +97,8 @@ class RevMobManager : MonoBehaviour, IRevMobListener
             m_ShowBannerCB(true);
             m_ShowBannerCB = null;
         }
-        else if (m_ShowInterstitialCB != null)
+        else if (!revMobAdType.Equals(RevMob.ADTYPE.BANNER, StringComparison.Ordinal) &&
+            m_ShowInterstitialCB != null)
         {
             m_ShowInterstitialCB(true);
             m_ShowInterstitialCB = null;
@@ -124,7 +125,8 @@ class RevMobManager : MonoBehaviour, IRevMobListener
             m_ShowBannerCB(false);
             m_ShowBannerCB = null;
         }
-        else if (m_ShowInterstitialCB != null)
+        else if (!revMobAdType.Equals(RevMob.ADTYPE.BANNER, StringComparison.Ordinal) &&
+            m_ShowInterstitialCB != null)
         {
             m_ShowInterstitialCB(false);
             m_ShowInterstitialCB = null;

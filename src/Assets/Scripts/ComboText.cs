@@ -44,9 +44,9 @@ public class ComboText : MonoBehaviour, PoolManager.IPoolable {
 	{
 		GetComponent<UnityEngine.UI.Text> ().text = text;
 
-		if (m_Anim != null) {
-			StopCoroutine (m_Anim);
-		}
+		// stops the animation and, while dying, the pending actuallyDie
+		StopAllCoroutines ();
+		m_Dying = false;
 
 		m_Anim = this.animateT (m_AppearTime, t => {
 			Vector3 scale = transform.localScale;

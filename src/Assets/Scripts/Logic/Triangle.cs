@@ -268,6 +268,8 @@ public class Triangle : MonoBehaviour, PoolManager.IPoolable
         depthFriendList.Add(new List<Triangle>());
         depthFriendList[0].Add(this);
         countHelper(ref depthFriendList, 1);
+        // countHelper always leaves the deepest level empty
+        depthFriendList.RemoveAt(depthFriendList.Count - 1);
     }
 
     private int friendCount()

@@ -184,9 +184,9 @@ public class DialogContentEvaluation : DialogContent
 
 	void sendAnalytics(int coins)
 	{
-		if (PlayerData.m_PlayedGameCount.Value < 30) {
-			int playedGameCount = PlayerData.m_PlayedGameCount.Value + 1;
-			PlayerData.m_PlayedGameCount.Value = playedGameCount;
+		int playedGameCount = PlayerData.m_PlayedGameCount.Value + 1;
+		PlayerData.m_PlayedGameCount.Value = playedGameCount;
+		if (playedGameCount <= 30) {
 			string playedGameIndex = playedGameCount + ".";
 
 			sendEventPerGame (playedGameIndex, PlayerData.m_Score);

@@ -147,7 +147,7 @@ public class DialogFrame : MonoBehaviour, PoolManager.IPoolable
     public void die(Action done = null)
     {
         /* Animation */
-        this.animateT(m_Descriptor.m_AppearAnimationDuration, (t) => {
+        this.animateT(m_Descriptor.m_DisappearAnimationDuration, (t) => {
 
             Color col            = m_DarkPanel.color;
             col.a                = EasingFunction.EaseFloat(EasingFunction.Ease.EaseInOutSine, m_BaseAlpha, 0, t);
