@@ -67,6 +67,7 @@ public class PoolManager : MonoBehaviour
 			if (m_AvailableObjects.Count == 0)
 			{
 				Debug.LogError("UNIMPLEMENTED! " + m_Prefab.name);
+				init(m_Prefab.GetComponent<IPoolable>(), 1);
 			}
 
 			return m_AvailableObjects.Dequeue();

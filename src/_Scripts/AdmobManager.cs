@@ -71,6 +71,9 @@ public class AdmobManager : AdsManager.ManagerInterface
     public void RequestInterstitial()
     {
         string adUnitId = "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX";
+        if (interstitial != null) {
+            interstitial.Destroy();
+        }
 
         interstitial = new InterstitialAd(adUnitId);
         AdRequest request = new AdRequest.Builder().Build();
@@ -147,13 +150,16 @@ public class AdmobManager : AdsManager.ManagerInterface
     private void HandleRewardBasedVideoClosed(object sender, EventArgs args)
     {
         Debug.LogFormat("Admob: HandleRewardBasedVideoClosed: {0}", args.ToString());
-        ExecuteOnMainThread.Enqueue(() => {
-            if (handleRewardVideo != null)
-            {
-                handleRewardVideo(videoCompleted);
-            }
-            RequestRewardBasedVideo();
-        });
+        lock (ExecuteOnMainThread)
+        {
+            ExecuteOnMainThread.Enqueue(() => {
+                if (handleRewardVideo != null)
+                {
+                    handleRewardVideo(videoCompleted);
+                }
+                RequestRewardBasedVideo();
+            });
+        }
     }
 
     private void HandleRewardBasedVideoLeftApplication(object sender, EventArgs args)
@@ -189,9 +195,12 @@ public class AdmobManager : AdsManager.ManagerInterface
 
     void Update()
     {
-        while (ExecuteOnMainThread.Count > 0)
+        lock (ExecuteOnMainThread)
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            while (ExecuteOnMainThread.Count > 0)
+            {
+                ExecuteOnMainThread.Dequeue().Invoke();
+            }
         }
     }
 }

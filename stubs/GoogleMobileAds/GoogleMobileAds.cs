@@ -131,6 +131,10 @@ namespace GoogleMobileAds.Api
                 raiseClosed();
             }
         }
+
+        public void Destroy()
+        {
+        }
     }
 
     public class RewardBasedVideoAd : Ad

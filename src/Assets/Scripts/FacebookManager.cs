@@ -48,6 +48,9 @@ public class FacebookManager : MonoBehaviour {
 			var perms = new List<string>(){"public_profile"};
 			FB.LogInWithReadPermissions(perms, AuthCallback);
 		}
+		else{
+			loginCallback(false);
+		}
 	}
 		
 	public void logOut(){
@@ -108,6 +111,9 @@ public class FacebookManager : MonoBehaviour {
 				title: sharedata.title,
 				callback: appRequestCallback
 			 );
+		}
+		else{
+			onResult(0);
 		}
 	}
 

@@ -328,7 +328,7 @@ public class TutorialManager : MonoBehaviour {
 
     void Update()
     {
-        if (Input.GetKeyUp("n"))
+        if (Input.GetKeyUp("n") && m_CurrentStep < m_TutorialSteps.Count)
         {
             m_TutorialSteps[m_CurrentStep++].stop();
             m_CurrentStep %= m_TutorialSteps.Count;

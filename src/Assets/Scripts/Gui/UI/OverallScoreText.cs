@@ -67,6 +67,7 @@ public class OverallScoreText : MonoBehaviour, PoolManager.IPoolable
     
     public void init(int score)
     {
+        m_reinitted = false;
         m_Score            = score;
         m_Text.text        = "+" + score.ToString();
 
